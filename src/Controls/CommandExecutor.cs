@@ -2,7 +2,7 @@ using System.Net;
 using System.IO;
 using System.Text;
 using GalteNo.Models.General;
-using GalteNo.Models.HTTPModels.Types;
+using static GalteNo.Models.HTTPModels.Types;
 
 namespace GalteNo.Controls
 {

@@ -4,7 +4,7 @@ using System.Windows.Data;
 
 namespace GalteNo.Converters
 {
-    class BoolToOpacityConverter : IValueConverter
+    public class BoolToOpacityConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {

@@ -61,12 +61,11 @@ namespace GalteNo.General
                 // Validation problems are only written to the console and do not stop loading.
                 settings.ValidationEventHandler += new System.Xml.Schema.ValidationEventHandler(L_ReaderSettings_ValidationEventHandler);
 
-                XmlTextReader reader = new XmlTextReader(@paramFilePath + "Params.xml");
+                XmlTextReader l_TextReader = new XmlTextReader(@paramFilePath + "Params.xml");
                 // A null resolver stops the reader from fetching external DTDs or entities.
-                reader.XmlResolver = null;
-                // The validating reader is created but the loop reads through the plain reader, so
-                // the schema is not applied to these reads.
-                XmlReader.Create(reader, settings);
+                l_TextReader.XmlResolver = null;
+                // The loop reads through the validating reader, so Params.xsd checks every read.
+                XmlReader reader = XmlReader.Create(l_TextReader, settings);
 
                 Parameter parameter = null;
 

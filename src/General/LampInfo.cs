@@ -3,7 +3,7 @@ namespace GalteNo.General
     /// <summary>
     /// Connection details for one lamp.
     /// </summary>
-    class LampInfo
+    public class LampInfo
     {
         public string IPAddress { get; set; }
 

@@ -1,5 +1,5 @@
 using GalteNo.Models.General;
-using GalteNo.Models.HTTPModels.Types;
+using static GalteNo.Models.HTTPModels.Types;
 using System;
 using System.Diagnostics;
 using System.Net;

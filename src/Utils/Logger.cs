@@ -39,8 +39,7 @@ namespace GalteNo.Utils
                 // The file follows the current directory, which can change at run time.
                 string l_FilePath = Path.Combine(Environment.CurrentDirectory, "discoman_log.txt");
 
-                // Uses a 12-hour clock without AM/PM, so 01:00 and 13:00 both print as 01.
-                string l_WriteText = DateTime.UtcNow.ToString("dd/MM/yyyy hh:mm:ss") + "\t" + a_Info;
+                string l_WriteText = DateTime.UtcNow.ToString("dd/MM/yyyy HH:mm:ss") + "\t" + a_Info;
 
                 using (StreamWriter w = File.AppendText(l_FilePath))
                 {

@@ -1,7 +1,7 @@
 namespace GalteNo.Utils
 {
     using GalteNo.Models.General;
-    using GalteNo.Models.HTTPModels.Types;
+    using static GalteNo.Models.HTTPModels.Types;
     using System;
     using System.Linq;
     using System.Net;
@@ -82,8 +82,8 @@ namespace GalteNo.Utils
                 // Figure out if we have higher security 3.6.7+ and therefore need to get the auth token first
                 if (VarioIPSecureWebCheck.HasSecureWebInterface(a_Info.SelectedLamp.ModelName, a_Info.SelectedLamp.FirmwareVersion))
                 {
-                    // A logon happens only when no token is cached on the lamp. Otherwise
-                    // l_Return.Message stays null.
+                    // A logon happens only when no token is cached on the lamp. Otherwise the
+                    // cached token is sent.
                     if (string.IsNullOrEmpty(a_Info.SelectedLamp.AuthToken))
                     {
                         l_Return = await GetAuthCookie(a_Info.SelectedLamp.WebAddressString + "/logon.htm", a_Info.SelectedLamp, l_ConnectTimeout);
@@ -91,6 +91,10 @@ namespace GalteNo.Utils
                         {
                             a_Info.SelectedLamp.AuthToken = l_Return.Message;
                         }
+                    }
+                    else
+                    {
+                        l_Return.Message = a_Info.SelectedLamp.AuthToken;
                     }
                 }
                 else
@@ -197,6 +201,10 @@ namespace GalteNo.Utils
                             a_Info.SelectedLamp.AuthToken = l_Return.Message;
                         }
                     }
+                    else
+                    {
+                        l_Return.Message = a_Info.SelectedLamp.AuthToken;
+                    }
                 }
                 else
                 {
@@ -227,9 +235,13 @@ namespace GalteNo.Utils
 
                         HttpResponseMessage response = await client.SendAsync(request).ConfigureAwait(false);
 
-                        // Throws HttpRequestException on non-2xx. Only TaskCanceledException is
-                        // caught here, so that exception reaches the caller.
-                        response.EnsureSuccessStatusCode(); // Secondary check for status success - not sure which has priority
+                        // Throws HttpRequestException on non-2xx other than 404, which is reported
+                        // as FileNotFound below. Only TaskCanceledException is caught here, so that
+                        // exception reaches the caller.
+                        if (HttpStatusCode.NotFound != response.StatusCode)
+                        {
+                            response.EnsureSuccessStatusCode(); // Secondary check for status success - not sure which has priority
+                        }
 
                         // The message can also be redirected to the restricted.htm page, in which case the command has failed.
                         // And the lamp is running a bit slow we think.

@@ -177,7 +177,7 @@ namespace GalteNo.Utils
             };
 
             // A failed measurement gives 0 rather than an error.
-            l_Response.ConnectionTimeMS = GetConnectionTimeMS("http://" + l_Lamp.AddressString);
+            l_Response.ConnectionTimeMS = GetConnectionTimeMS("http://" + l_Lamp.AddressString + ":" + l_Lamp.HTTPPort);
 
             if (sm_lampHTTPConnectTimeClients != null)
             {
