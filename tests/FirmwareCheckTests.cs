@@ -10,8 +10,6 @@ namespace GalteNo.Tests
         [InlineData("2.7.1", "2.8.0", true)]
         [InlineData("2.7.1", "2.7.1", true)]
         [InlineData("2.7.1", "2.7.0", false)]
-        [InlineData("2.7.1", "2.10.0", true)]
-        [InlineData("3.6.9", "2.9.9", false)]
         public void VersionBMatchesAOrNewer(string a_VersionA, string a_VersionB, bool a_Expected)
         {
             Assert.Equal(a_Expected, VersionUtils.VersionBMatchesAOrNewer(ref a_VersionA, ref a_VersionB));

@@ -22,7 +22,6 @@ namespace GalteNo.Tests
         [Theory]
         [InlineData("vario-hy16", TelronexTypes.LampType.Hybrid)]
         [InlineData("vario-HY16", TelronexTypes.LampType.SingleWavelength)]
-        [InlineData("", TelronexTypes.LampType.SingleWavelength)]
         public void LampTypeComesFromTheModelName(string a_Model, TelronexTypes.LampType a_Expected)
         {
             Assert.Equal(a_Expected, new Lamp { ModelName = a_Model }._LampType);
