@@ -73,7 +73,8 @@ namespace GalteNo.Example
 
             VarioIPHttpInfo l_Info = new VarioIPHttpInfo { SelectedLamp = l_Lamp, RelativeURL = "/protect/access.htm", TimeoutMS = 5000 };
             CodeMessageCombo<CmdSendStatus> l_Page = VarioIPPostHelper.DoHttpGet(l_Info).Result;
-            Console.WriteLine("Page: {0}{1}{2}", EnumUtils.GetEnumDescription(l_Page.Code), Environment.NewLine, l_Page.Message);
+            // Message holds the page only on success; otherwise it may hold the logon token.
+            Console.WriteLine("Page: {0}{1}{2}", EnumUtils.GetEnumDescription(l_Page.Code), Environment.NewLine, CmdSendStatus.OK == l_Page.Code ? l_Page.Message : string.Empty);
 
             l_Info.RelativeURL = "/protect/upload.cgi";
             l_Info.Content = new StringContent("example settings");
