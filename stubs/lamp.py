@@ -4,8 +4,9 @@
 It answers the requests that GalteNo's lamp code sends, on 127.0.0.1, over HTTP and over HTTPS
 with a self-signed certificate that the openssl command makes when it starts. The first account
 is the lamp's master account. Secure-login firmware admits /protect/ pages for the master
-account's logon cookie; older firmware admits a client address that has passed Basic auth on
-status.cgi. A port of 0 takes a free one; the ports in use and the certificate are printed.
+account's logon cookie; older firmware asks for Basic auth on its root page too, and admits a
+client address that has passed Basic auth on status.cgi. A port of 0 takes a free one; the ports
+in use and the certificate are printed.
 
     python3 stubs/lamp.py --http-port 8080 --https-port 8443 --firmware secure admin:secret guest:guest
 """
@@ -78,14 +79,14 @@ class Handler(http.server.BaseHTTPRequestHandler):
 
     def do_GET(self):
         url = urllib.parse.urlsplit(self.path)
-        if url.path == "/":
+        guarded = url.path == "/status.cgi" or (url.path == "/" and not self.lamp.secure)
+        if guarded and self.basic_user() is None:
+            self.answer(401, "Authentication required", [("WWW-Authenticate", 'Basic realm="lamp"')])
+        elif url.path == "/":
             self.answer(200, "<html><body>Lamp</body></html>")
         elif url.path == "/restricted.htm":
             self.answer(200, "<html><body>Access restricted</body></html>")
         elif url.path == "/status.cgi":
-            if self.basic_user() is None:
-                self.answer(401, "Authentication required", [("WWW-Authenticate", 'Basic realm="lamp"')])
-                return
             with self.lamp.lock:
                 self.lamp.sessions.add(self.client_address[0])
             wanted = urllib.parse.parse_qs(url.query).get("Parameter", ["all"])[0]

@@ -161,6 +161,20 @@ namespace GalteNo.Tests
             Assert.Equal(CmdSendStatus.FileNotFound, await VarioIPPostHelper.HttpPost(l_Info));
         }
 
+        [Fact]
+        public async Task HttpPostAndRestartToALampThatDropsTheConnectionGiveAStatus()
+        {
+            Lamp l_Lamp = m_Lamps.MakeLamp(true, LampStandIn.MASTER, LampStandIn.MASTER_PASSWORD);
+            l_Lamp.AuthToken = "cached";
+            l_Lamp.HTTPPort = LampStandIn.ClosedPort();
+            VarioIPHttpInfo l_Info = Info(l_Lamp, "/protect/upload.cgi");
+            l_Info.Content = new StringContent("x");
+
+            Assert.Equal(CmdSendStatus.UnknownError, await VarioIPPostHelper.HttpPost(l_Info));
+            // A lamp that drops the connection while it reboots counts as restarted.
+            Assert.Equal(CmdSendStatus.OK, await VarioIPPostHelper.DoLampRestart(l_Lamp));
+        }
+
         #endregion //VarioIPPostHelper
 
         #region WebUtils
@@ -180,10 +194,15 @@ namespace GalteNo.Tests
             Assert.Equal(a_Expected, l_Response.WebAccessible);
         }
 
-        [Fact]
-        public void ConnectTimeIsMeasuredOnTheLampsHTTPPort()
+        /// <summary>
+        /// Older firmware answers its root page with an auth challenge, which still takes a time.
+        /// </summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ConnectTimeIsMeasuredOnTheLampsHTTPPort(bool a_Secure)
         {
-            Lamp l_Lamp = m_Lamps.MakeLamp(true, LampStandIn.MASTER, LampStandIn.MASTER_PASSWORD);
+            Lamp l_Lamp = m_Lamps.MakeLamp(a_Secure, LampStandIn.MASTER, LampStandIn.MASTER_PASSWORD);
             LampHTTPTimeResponse l_Response = WaitFor<LampHTTPTimeResponse>(h => WebUtils.LampHTTPConnectTimeComplete += h, h => WebUtils.LampHTTPConnectTimeComplete -= h,
                 () => WebUtils.RequestLampHTTPConnectTime(l_Lamp));
             Assert.True(l_Response.ConnectionTimeMS > 0);
@@ -202,15 +221,20 @@ namespace GalteNo.Tests
                 () => CertificateUtils.RequestCertExpiry(a_Lamp));
         }
 
-        [Fact]
-        public void CertExpiryOfATrustedLamp()
+        /// <summary>
+        /// Older firmware answers its root page with an auth challenge, after the handshake.
+        /// </summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void CertExpiryOfATrustedLamp(bool a_Secure)
         {
-            X509Certificate2 l_Known = new X509Certificate2(m_Lamps.Secure.CertificatePath);
+            X509Certificate2 l_Known = new X509Certificate2((a_Secure ? m_Lamps.Secure : m_Lamps.Older).CertificatePath);
             // Trusts the stand-in's own certificate, as a program would for its lamps.
             ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => c.GetCertHashString() == l_Known.GetCertHashString();
             try
             {
-                CertificateExpiryRequestResponse l_Response = CertExpiry(m_Lamps.MakeLamp(true, LampStandIn.MASTER, LampStandIn.MASTER_PASSWORD));
+                CertificateExpiryRequestResponse l_Response = CertExpiry(m_Lamps.MakeLamp(a_Secure, LampStandIn.MASTER, LampStandIn.MASTER_PASSWORD));
                 Assert.Equal(CmdSendStatus.OK, l_Response.SendStatus);
                 Assert.Equal(l_Known.GetExpirationDateString(), l_Response.Response);
             }

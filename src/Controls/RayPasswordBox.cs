@@ -24,6 +24,9 @@ namespace GalteNo.Controls
         public RayPasswordBox()
         {
             m_UpdatingStr = false;
+            // Each box gets its own SecureString; the metadata's default is one instance shared by
+            // every box, and the edits below change it in place.
+            SetCurrentValue(SecurePassProp, new SecureString());
 
             // c/c/p can be done to intranet sites, so for our purposes we'll disable it.
             CommandBindings.Add(new CommandBinding(ApplicationCommands.Cut, NoOp));
@@ -102,9 +105,9 @@ namespace GalteNo.Controls
                         else
                         {   // more than 1 char has been added - we're no longer in typing mode
                             // Replacing a selection by typing arrives as a removal plus one added
-                            // character and passes. Any insert of two or more characters throws
-                            // out of the handler.
-                            throw new Exception("More than 1 char added at a single time!");
+                            // character and passes. An insert of two or more characters, such as
+                            // dropped text, is left out of SecurePass, so the redraw below drops it.
+                            l_NewCaretPos = change.Offset;
                         }
                     }
                 }

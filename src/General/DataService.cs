@@ -37,6 +37,7 @@ namespace GalteNo.General
 
         private void LoadParams()
         {
+            XmlReader reader = null;
             try
             {
                 string paramFilePath = string.Empty;
@@ -65,7 +66,7 @@ namespace GalteNo.General
                 // A null resolver stops the reader from fetching external DTDs or entities.
                 l_TextReader.XmlResolver = null;
                 // The loop reads through the validating reader, so Params.xsd checks every read.
-                XmlReader reader = XmlReader.Create(l_TextReader, settings);
+                reader = XmlReader.Create(l_TextReader, settings);
 
                 Parameter parameter = null;
 
@@ -171,8 +172,6 @@ namespace GalteNo.General
                             }
                     }
                 }
-                reader.Close();
-
                 Console.WriteLine("{0} element(s)", m_Params.Count);
             }
             catch (Exception)
@@ -180,6 +179,14 @@ namespace GalteNo.General
                 // Every load failure, including a missing file, shows the same dialog and leaves
                 // the partial list.
                 MessageBox.Show("Failed to load parameter file", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
+            finally
+            {
+                // Closing the validating reader closes the file under it, on failure too.
+                if (null != reader)
+                {
+                    reader.Close();
+                }
             }
         }
 

@@ -55,8 +55,15 @@ namespace GalteNo.Utils
 
                 var l_Stopwatch = Stopwatch.StartNew();
                 // The response is closed straight away; only the TLS handshake is needed to obtain
-                // the server certificate.
-                l_HttpWebRequest.GetResponse().Close();
+                // the server certificate, so an error status such as an auth challenge does too.
+                try
+                {
+                    l_HttpWebRequest.GetResponse().Close();
+                }
+                catch (WebException l_StatusEx) when (WebExceptionStatus.ProtocolError == l_StatusEx.Status)
+                {
+                    l_StatusEx.Response.Close();
+                }
                 l_Stopwatch.Stop();
 
                 l_Resp.ConnectionTimeMS = (int)l_Stopwatch.ElapsedMilliseconds;
@@ -94,10 +101,12 @@ namespace GalteNo.Utils
                 }
             }
 
-            // Invoke sub handler if required
-            if (sm_certExpiryClients != null)
+            // Invoke sub handler if required. The local copy keeps a handler removed on another
+            // thread from leaving a null between the check and the call.
+            EventHandler<CertificateExpiryRequestResponse> l_Clients = sm_certExpiryClients;
+            if (l_Clients != null)
             {
-                sm_certExpiryClients.Invoke(null, l_Resp);
+                l_Clients.Invoke(null, l_Resp);
             }
         }
     }

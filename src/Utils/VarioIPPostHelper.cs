@@ -236,8 +236,7 @@ namespace GalteNo.Utils
                         HttpResponseMessage response = await client.SendAsync(request).ConfigureAwait(false);
 
                         // Throws HttpRequestException on non-2xx other than 404, which is reported
-                        // as FileNotFound below. Only TaskCanceledException is caught here, so that
-                        // exception reaches the caller.
+                        // as FileNotFound below. The catch below turns it into UnknownError.
                         if (HttpStatusCode.NotFound != response.StatusCode)
                         {
                             response.EnsureSuccessStatusCode(); // Secondary check for status success - not sure which has priority
@@ -260,9 +259,10 @@ namespace GalteNo.Utils
                     }
                 }
             }
-            catch (TaskCanceledException ex)
+            catch (Exception ex) when (ex is TaskCanceledException || ex is HttpRequestException)
             {
-                // HttpClient reports its timeout as a TaskCanceledException.
+                // HttpClient reports its timeout as a TaskCanceledException, and an error status
+                // or a dropped connection as an HttpRequestException.
                 System.Console.WriteLine(ex.ToString());
                 l_Return.Code = CmdSendStatus.UnknownError;
             }

@@ -47,9 +47,17 @@ namespace GalteNo.Utils
                 l_HttpRequest.Timeout = 5000;
 
                 l_Stopwatch = Stopwatch.StartNew();
-                // GetResponse throws WebException on 4xx/5xx, so a lamp answering 401 also reports
-                // 0. The time covers the whole exchange up to the response headers.
-                l_HttpRequest.GetResponse().Close();
+                // GetResponse throws WebException on 4xx/5xx, yet a lamp answering 401 has still
+                // answered, so that is timed too. The time covers the whole exchange up to the
+                // response headers.
+                try
+                {
+                    l_HttpRequest.GetResponse().Close();
+                }
+                catch (WebException l_StatusEx) when (WebExceptionStatus.ProtocolError == l_StatusEx.Status)
+                {
+                    l_StatusEx.Response.Close();
+                }
                 l_Stopwatch.Stop();
 
                 l_Return = (int)l_Stopwatch.ElapsedMilliseconds;
@@ -157,10 +165,12 @@ namespace GalteNo.Utils
                 l_Having.WebAccessible = TelronexTypes.State.Unknown;
             }
 
-            // Raised for every outcome, including Bad and Unknown.
-            if (sm_lampWebAccessClients != null)
+            // Raised for every outcome, including Bad and Unknown. The local copy keeps a handler
+            // removed on another thread from leaving a null between the check and the call.
+            EventHandler<LampWebAccessResponse> l_Clients = sm_lampWebAccessClients;
+            if (l_Clients != null)
             {
-                sm_lampWebAccessClients(null, l_Having);
+                l_Clients(null, l_Having);
             }
 
             l_Stopwatch.Stop();
@@ -179,9 +189,10 @@ namespace GalteNo.Utils
             // A failed measurement gives 0 rather than an error.
             l_Response.ConnectionTimeMS = GetConnectionTimeMS("http://" + l_Lamp.AddressString + ":" + l_Lamp.HTTPPort);
 
-            if (sm_lampHTTPConnectTimeClients != null)
+            EventHandler<LampHTTPTimeResponse> l_Clients = sm_lampHTTPConnectTimeClients;
+            if (l_Clients != null)
             {
-                sm_lampHTTPConnectTimeClients(null, l_Response);
+                l_Clients(null, l_Response);
             }
         }
         #endregion

@@ -393,7 +393,7 @@ namespace GalteNo.Models.General
 
         public override string ToString()
         {
-            return String.Format("Lamp - " + MACAddress + " - " + AddressString + " - " + Name + " - " + ModelName);
+            return String.Format("Lamp - {0} - {1} - {2} - {3}", MACAddress, AddressString, Name, ModelName);
         }
 
     }
